@@ -71,16 +71,9 @@ namespace KNmPimchBD
 					return ret;
 				}
 			}
-			catch (TimeoutException ) {
+			catch (TimeoutException ex) {
 				InicializaServer();
-				ret = com.AS_ApplyUpdates(ProviderName,Delta,MaxErrors,out ErrorCount, ref OwnerData);
-				if (ret == null)
-				{
-					return System.DBNull.Value;
-				}
-				else {
-					return ret;
-				}
+				throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
 			}
 			catch (Exception e) {
 				throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + e.Message);
@@ -295,13 +288,13 @@ namespace KNmPimchBD
 			{
 				p_data_out = 0;
 				p_txtError = ce.Message;
-				return 0;
+				return 1;
 			}
 			catch (TimeoutException te)
 			{
 				p_data_out = 0;
 				p_txtError = te.Message;
-				return 0;
+				return 1;
 			}
 			catch (Exception e)
 			{
@@ -499,10 +492,7 @@ namespace KNmPimchBD
 			catch (TimeoutException te)
 			{
 				InicializaServer();
-				pDataIN2 = (object[]) pDataIN;
-                retorno =com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
-				pDataOUT = pDataOUT2;
-				return retorno;
+				throw new System.Runtime.InteropServices.COMException(te.GetType().FullName + "  " + Message);
 			}
 			catch (Exception e)
 			{
@@ -528,13 +518,13 @@ namespace KNmPimchBD
 			{
 				pDataOut = 0;
 				pStError = ce.Message;
-				return 0;
+				return 1;
 			}
 			catch (TimeoutException te)
 			{
 				pDataOut = 0;
 				pStError = te.Message;
-				return 0;
+				return 1;
 			}
 			catch (Exception e)
 			{

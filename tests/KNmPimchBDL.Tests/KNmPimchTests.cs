@@ -47,6 +47,13 @@ namespace KNmPimchBDL.Tests
 			Assert.Equal(0, kactus.ProgramLogin(new object[] { "ana", "clave" }, out datos, out error));
 		}
 
+		// la sesión se pierde; bajo Mono la llamada siguiente del canal viejo da TimeoutException
+		void Reiniciar()
+		{
+			host.Close();
+			host = Servicio.Abrir(puerto);
+		}
+
 		[Fact]
 		public void ProgramLogin_entra_o_devuelve_el_rechazo()
 		{
@@ -54,6 +61,8 @@ namespace KNmPimchBDL.Tests
 			Assert.Equal(new object[] { "ana" }, (object[])datos);
 			Assert.Equal(1, kactus.ProgramLogin(new object[] { "ana", "" }, out datos, out error));
 			Assert.Equal("Falta la clave", error);
+			Reiniciar();
+			Assert.Equal(1, kactus.ProgramLogin(new object[] { "ana", "clave" }, out datos, out error));
 		}
 
 		[Fact]
@@ -65,6 +74,9 @@ namespace KNmPimchBDL.Tests
 			object parametros = new object[] { "p" };
 			Assert.Equal(paquete, kactus.AS_GetRecords("Empleados", -1, out n, 0, "select", ref parametros, ref owner));
 			Assert.Equal(1, n);
+			Reiniciar();
+			Assert.Throws<COMException>(() => kactus.AS_ApplyUpdates("Empleados", new byte[] { 9 }, 0, out n, ref owner));
+			Assert.Equal(paquete, kactus.AS_GetRecords("Empleados", -1, out n, 0, "select", ref parametros, ref owner));
 		}
 
 		[Fact]
@@ -144,6 +156,9 @@ namespace KNmPimchBDL.Tests
 			Entrar();
 			Assert.Equal(0, kactus.EjecutarSQL(new object[] { "select 1" }, out datos, out error));
 			Assert.Equal(new object[] { "select 1", "ana" }, (object[])datos);
+			Reiniciar();
+			Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => kactus.EjecutarSQL(new object[] { "select 2" }, out datos, out error)).Message);
+			Assert.Equal(0, kactus.EjecutarSQL(new object[] { "select 3" }, out datos, out error));
 		}
 
 		[Fact]
@@ -154,6 +169,8 @@ namespace KNmPimchBDL.Tests
 			object id = ((object[])datos)[0];
 			Assert.Equal(0, kactus.Progreso(new object[] { id }, out datos, out error));
 			Assert.Equal(new object[] { id, "Liquidar", 100 }, (object[])datos);
+			Reiniciar();
+			Assert.Equal(1, kactus.Procesar(new object[] { "Liquidar" }, out datos, out error));
 		}
 
 		[Fact]
@@ -169,10 +186,10 @@ namespace KNmPimchBDL.Tests
 		public void Tras_perder_la_sesion_entra_de_nuevo_y_repite_la_llamada()
 		{
 			Entrar();
-			host.Close();
-			host = Servicio.Abrir(puerto);
-			Assert.Equal(0, kactus.EjecutarSQL(new object[] { "select 2" }, out datos, out error));
-			Assert.Equal(new object[] { "select 2", "ana" }, (object[])datos);
+			kactus.AS_ApplyUpdates("Sesion", new byte[] { 5 }, 0, out n, ref owner);
+			Reiniciar();
+			object parametros = DBNull.Value;
+			Assert.Equal(new byte[] { 5 }, kactus.AS_GetRecords("Sesion", -1, out n, 0, "", ref parametros, ref owner));
 		}
 
 		[Fact]
