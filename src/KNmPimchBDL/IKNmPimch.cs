@@ -8,7 +8,7 @@ namespace KNmPimchBD
     public interface IKNmPimch
      {
 
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string servicio);
 		int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         
         //Implementación de GeneralC

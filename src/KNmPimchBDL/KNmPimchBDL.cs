@@ -20,8 +20,8 @@ namespace KNmPimchBD
 		private Object g_data_in;
 		private Object g_data_out;
 		private String g_Txterror;
-		private string g_valueA;
-		private string g_valueB;
+		private string g_servidor;
+		private string g_servicio;
 
 		public KNmPimch()
 		{
@@ -29,17 +29,17 @@ namespace KNmPimchBD
 
 		private void InicializaServer()
 		{
-			Set_Appserver(g_valueA, g_valueB);
+			Set_Appserver(g_servidor, g_servicio);
 			if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
 			{
 				throw new System.Runtime.InteropServices.COMException(g_Txterror);
 			}
 		}
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string servidor, string servicio)
 		{
-			g_valueA = valueA;
-			g_valueB = valueB;
-			com = new ServiceWrapper<IBridgeService>(valueA, valueB).Channel;
+			g_servidor = servidor;
+			g_servicio = servicio;
+			com = new ServiceWrapper<IBridgeService>(servidor, servicio).Channel;
 		}
 
 		# region IAppServer Members

@@ -6,10 +6,10 @@ namespace KactusDiscovery
 	{
 		private ChannelFactory<T> factory;
 
-		// valueA: the server as host:port; valueB: the service's path
-		public ServiceWrapper(string valueA, string valueB)
+		// servidor: the server as host:port; servicio: the service's path
+		public ServiceWrapper(string servidor, string servicio)
 		{
-			factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+			factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + servidor + "/" + servicio));
 		}
 
 		public T Channel
