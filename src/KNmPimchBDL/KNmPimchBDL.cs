@@ -94,7 +94,7 @@ namespace KNmPimchBD
 
 			object[] Params2;
 
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
 		    {
 			    Params2 = (object[])Params;
 		    }
@@ -274,9 +274,8 @@ namespace KNmPimchBD
 			try
 			{
                 g_data_in = p_data_in;
-                object[] pDataIn = (object[])p_data_in;
                 object[] pDataOut = null;
-				int ret = com.ProgramLogin(pDataIn, out pDataOut, out p_txtError);
+				int ret = com.ProgramLogin((object[])p_data_in, out pDataOut, out p_txtError);
 				p_data_out = pDataOut;
 				return ret;
 			}
@@ -391,9 +390,8 @@ namespace KNmPimchBD
 		{
 			try
 			{
-				object[] arrPrograma = (object[])pArrPrograma;
 				object[] pDataOut = null;
-				com.BuscarPathProgramaArreglo(arrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
+				com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
 				pDataOUT = pDataOut;
 			}
 			catch (FaultException fe)
@@ -418,9 +416,7 @@ namespace KNmPimchBD
 		{
 			try
 			{
-				object[] tmpDato = (object[])pDataIN;
-				int ret = com.GenerarRMT(tmpDato);
-				return ret;
+				return com.GenerarRMT((object[])pDataIN);
 			}
 			catch (FaultException fe)
 			{
@@ -444,8 +440,7 @@ namespace KNmPimchBD
 		{
 			try
 			{
-				object[] tmpDato = (object[])pDataIN;
-				com.AsignaEmpresa (tmpDato);
+				com.AsignaEmpresa((object[])pDataIN);
 			}
 			catch (FaultException fe)
 			{
@@ -467,13 +462,11 @@ namespace KNmPimchBD
 
 		public int EjecutarSQL(Object pDataIN, out Object pDataOUT, out string pStError)
 		{
-			object[] pDataIN2;
 			object[] pDataOUT2;
             int retorno;
 			try
 			{
-				pDataIN2 = (object[]) pDataIN;
-                retorno =com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
+                retorno =com.EjecutarSQL((object[]) pDataIN, out pDataOUT2, out pStError);
 			    pDataOUT = pDataOUT2;
 				return retorno;
 			}
@@ -484,8 +477,7 @@ namespace KNmPimchBD
 			catch (CommunicationException ce)
 			{
 				InicializaServer();
-				pDataIN2 = (object[]) pDataIN;
-                retorno =com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
+                retorno =com.EjecutarSQL((object[]) pDataIN, out pDataOUT2, out pStError);
 				pDataOUT = pDataOUT2;
                 return retorno;
 			}
@@ -504,9 +496,8 @@ namespace KNmPimchBD
 		{
 			try
 			{
-				object[] pDataIN = (object[])pDataIn;
 				object[] pDataOUT = null;
-				int ret = com.Procesar(pDataIN, out pDataOUT, out pStError);
+				int ret = com.Procesar((object[])pDataIn, out pDataOUT, out pStError);
 				pDataOut = pDataOUT;
 				return ret;
 			}
@@ -534,13 +525,11 @@ namespace KNmPimchBD
 
 		public int Progreso(Object pDataIn, out Object pDataOut, out string pStError)
 		{
-			object[] pDataIN2;
 			object[] pDataOUT2;
             int retorno;
 			try
 			{
-				pDataIN2 = (object[]) pDataIn;
-                retorno =com.Progreso(pDataIN2,out pDataOUT2, out pStError);
+                retorno =com.Progreso((object[]) pDataIn,out pDataOUT2, out pStError);
 			    pDataOut = pDataOUT2;
 				return retorno;
 			}
@@ -551,8 +540,7 @@ namespace KNmPimchBD
 			catch (CommunicationException ce)
 			{
 					InicializaServer();
-					pDataIN2 = (object[])pDataIn;
-                    retorno =com.Progreso(pDataIN2, out pDataOUT2, out pStError);
+                    retorno =com.Progreso((object[]) pDataIn, out pDataOUT2, out pStError);
 				    pDataOut = pDataOUT2;
 				    return retorno;
 				
@@ -560,8 +548,7 @@ namespace KNmPimchBD
 			catch (TimeoutException te)
 			{
 					InicializaServer();
-				    pDataIN2 = (object[]) pDataIn;
-                    retorno =com.Progreso(pDataIN2, out pDataOUT2, out pStError);
+                    retorno =com.Progreso((object[]) pDataIn, out pDataOUT2, out pStError);
 				    pDataOut = pDataOUT2;
                     return retorno;
 			}
